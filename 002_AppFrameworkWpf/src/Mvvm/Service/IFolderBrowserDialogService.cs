@@ -1,0 +1,10 @@
+namespace AppFramework.Wpf.Mvvm.Service
+{
+    public interface IFolderBrowserDialogService
+    {
+        /// <summary>
+        /// Returns the chosen folder path.
+        /// </summary>
+        string ShowDialog(FolderBrowserDialogSetting setting);
+    }
+}
