@@ -305,7 +305,7 @@ namespace AppFramework.Wpf.Application
                 {
                     // Only files that exist are read; a missing file is skipped without error.
                     appConfig = LoadConfiguration(config.InputConfigurationFiles.ToArray());
-                    config.ServiceContainer.Register<IConfiguration>(appConfig, hide: false);
+                    config.ServiceContainer.Register<IConfiguration>(appConfig, overwrite: false);
                 }
 
                 // 文字列リソースの読み込みと登録
@@ -320,7 +320,7 @@ namespace AppFramework.Wpf.Application
                     // code -1.
                     strContainer = LoadStringResource(resourceConfig.DirectoryPath, resourceConfig.FileName, resourceConfig.LocaleID, resourceConfig.IsEmbedded);
                     if (strContainer != null)
-                        config.ServiceContainer.Register<IStringResourceContainer>(strContainer, hide: false);
+                        config.ServiceContainer.Register<IStringResourceContainer>(strContainer, overwrite: false);
                 }
 
                 // 画像リソースの読み込みと登録
@@ -333,7 +333,7 @@ namespace AppFramework.Wpf.Application
                     // code -1.
                     imgContainer = InitializeImageResource(resourceConfig.DirectoryPath, resourceConfig.IsEmbedded);
                     if (imgContainer != null)
-                        config.ServiceContainer.Register<IImageResourceContainer>(imgContainer, hide: false);
+                        config.ServiceContainer.Register<IImageResourceContainer>(imgContainer, overwrite: false);
                 }
 
                 // ログ管理の読み込みと登録
@@ -343,7 +343,7 @@ namespace AppFramework.Wpf.Application
                     // The log manager is always registered, even without a logging callback.
                     config.LoggingConfigAction(logManager, appConfig);
                 }
-                config.ServiceContainer.Register<ILogManager>(logManager, hide: false);
+                config.ServiceContainer.Register<ILogManager>(logManager, overwrite: false);
 
                 // サービスの構成
                 OnConfigureService(config.ServiceContainer);
@@ -372,7 +372,7 @@ namespace AppFramework.Wpf.Application
 
                     // The main window has no owner and uses the view model as its DataContext;
                     // with no view model type the DataContext is null.
-                    var window = WindowService.CreateWindow(config.MainWindowType, ownerWindow: null, dataContext: viewModel);
+                    var window = WindowService.CreateWindow(config.MainWindowType, owner: null, dataContext: viewModel);
                     window.Show();
                 }
 

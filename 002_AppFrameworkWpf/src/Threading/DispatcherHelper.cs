@@ -25,7 +25,7 @@ namespace AppFramework.Wpf.Threading
                     if (DesignerInfo.IsDesignMode) {
                         _uiDispatcher = Dispatcher.CurrentDispatcher;
                     } else {
-                        _uiDispatcher = Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
+                        _uiDispatcher = System.Windows.Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
                     }
                 }
                 return _uiDispatcher;
