@@ -172,4 +172,53 @@ namespace AppFramework.Wpf.Mvvm
             CommandManagerHelper.CallWeakReferenceHandlers(_canExecuteChangedHandlers, this);
         }
     }
+    /// <summary>
+    /// ICommand over a delegate that takes the command parameter as <typeparamref name="T"/>. A
+    /// parameter that is not a <typeparamref name="T"/> is passed on as its default.
+    /// </summary>
+    public class DelegateCommand<T> : ICommand
+    {
+        /// <summary>
+        /// <see cref="DelegateCommand{T}"/> クラスの新しいインスタンスを初期化します。
+        /// </summary>
+        /// <param name="executeMethod">Execute メソッド</param>
+        public DelegateCommand(Action<T> executeMethod)
+        {
+            if (executeMethod is null)
+            {
+                throw new ArgumentNullException(nameof(executeMethod), "Value cannot be null.");
+            }
+
+            ExecuteMethod = executeMethod;
+        }
+
+        void ICommand.Execute(object parameter)
+        {
+            Execute(parameter is T value ? value : default);
+        }
+
+        /// <summary>
+        /// The command can always execute.
+        /// </summary>
+        bool ICommand.CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// CanExecuteChanged イベント。
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public Action<T> ExecuteMethod { get; }
+
+        public void Execute(T parameter)
+        {
+            ExecuteMethod(parameter);
+        }
+    }
 }

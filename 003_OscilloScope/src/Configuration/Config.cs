@@ -1,8 +1,5 @@
 using AppFramework;
 using AppFramework.Configuration;
-using AppFramework.Development;
-using AppFramework.IO;
-using AppFramework.ResourceUtility;
 using System.Configuration;
 
 namespace OscilloScope.Configuration

@@ -1,9 +1,5 @@
 using AppFramework;
 using AppFramework.Configuration;
-using AppFramework.Development;
-using AppFramework.IO;
-using AppFramework.ResourceUtility;
-using AppFramework.Services;
 using Microsoft.Win32.SafeHandles;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;

@@ -1,5 +1,6 @@
 using AppFramework.Logging;
-using AppFramework.NextInterface;
+using OscilloScope.Logics;
+using OscilloScope.Models.Scope;
 using AppFramework.Wpf.Mvvm;
 using OscilloScope;
 using OscilloScope.Configuration;

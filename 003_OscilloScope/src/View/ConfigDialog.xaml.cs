@@ -1,4 +1,3 @@
-using AppFramework.NextInterface;
 using AppFramework.Wpf.Mvvm.Service;
 using System.Windows;
 

@@ -1,5 +1,5 @@
 using AppFramework;
-using AppFramework.NextInterface;
+using OscilloScope.Logics;
 using AppFramework.Wpf.Mvvm;
 using AppFramework.Wpf.Mvvm.Service;
 using OscilloScope.Configuration;

@@ -1,5 +1,3 @@
-using AppFramework.IO;
-using AppFramework.Wpf.Utility;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;

@@ -13,6 +13,7 @@ using System.Windows.Controls;
 using OscilloScope.Configuration;
 using AppFramework.Logging;
 using OscilloScope.View.Resources;
+using OscilloScope.Logics;
 
 namespace OscilloScope.View
 {

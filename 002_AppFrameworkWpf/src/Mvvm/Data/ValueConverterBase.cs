@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Markup;
 
 namespace AppFramework.Wpf.Mvvm.Data
 {
@@ -9,10 +10,18 @@ namespace AppFramework.Wpf.Mvvm.Data
     /// Base for single-value converters; subclasses override only the directions they support, and
     /// the other one throws NotImplementedException.
     /// </summary>
-    public abstract class ValueConverterBase : IValueConverter
+    public abstract class ValueConverterBase : MarkupExtension, IValueConverter
     {
         public ValueConverterBase()
         {
+        }
+
+        /// <summary>
+        /// Lets XAML use the converter as a markup extension: the converter itself is the value.
+        /// </summary>
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return this;
         }
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -1,6 +1,5 @@
 using AppFramework;
 using AppFramework.Logging;
-using AppFramework.Services;
 
 namespace OscilloScope.Model.Service
 {
