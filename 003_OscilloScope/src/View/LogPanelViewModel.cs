@@ -1,14 +1,22 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using AppFramework.Logging;
 using AppFramework.Wpf.Mvvm;
+using AppFramework.Wpf.Threading;
 
 namespace OscilloScope.View
 {
     /// <summary>
     /// ログタブのView Model
     /// </summary>
-    public class LogPanelViewModel : ViewModelBase
+    public class LogPanelViewModel : ViewModelBase, ILogSink
     {
+        /// <summary>
+        /// 最後に追加したログの番号
+        /// </summary>
+        private int _lastLogNumber;
+
         /// <summary>
         /// ログ一覧
         /// </summary>
@@ -54,6 +62,22 @@ namespace OscilloScope.View
             // The flag starts true, so new entries scroll into view until it is turned off.
             get => _isLogAutoScrollEnabled;
             set => SetProperty(ref _isLogAutoScrollEnabled, value);
+        }
+
+        /// <summary>
+        /// ログを番号付きで一覧に追加し、自動スクロールが有効なら末尾を表示する
+        /// </summary>
+        public void Write(LogLevel level, DateTimeOffset timestamp, string source, string content)
+        {
+            // 一覧はUIスレッドでのみ変更する
+            Dispatcher.InvokeOn(() =>
+            {
+                Logs.Add(new LogItemViewModel(++_lastLogNumber, level, timestamp, source, content));
+                if (IsLogAutoScrollEnabled)
+                {
+                    GetService<ILogListViewService>()?.ScrollLastItem();
+                }
+            });
         }
 
         /// <summary>

@@ -28,6 +28,8 @@ namespace OscilloScope.View
         {
             _appCtrl = appCtrl;
             _logger = logManager.GetLogger(this);
+            // ログパネルにはすべてのロガーの出力を表示する
+            logManager.AddLogSink(LogPanelViewModel, -1);
             Chart1 = new ChartViewModel(_appCtrl,logManager);
             Chart2 = new ChartViewModel(_appCtrl,logManager);
             // Settings are read from the configuration before the window function and input time,
