@@ -45,7 +45,10 @@ namespace System.Windows.Media.Imaging
 
         internal int Height => WriteableBitmap.PixelHeight;
 
-        internal unsafe Span<int> Pixels => new Span<int>((void*)WriteableBitmap.BackBuffer, Width * Height);
+        // Pixels from one row to the next, in 32-bit pixels.
+        internal int Stride => WriteableBitmap.BackBufferStride / 4;
+
+        internal unsafe Span<int> Pixels => new Span<int>((void*)WriteableBitmap.BackBuffer, Stride * Height);
 
         public void Dispose()
         {
@@ -108,7 +111,7 @@ namespace System.Windows.Media.Imaging
                 Span<int> pixels = context.Pixels;
                 for (int y = top; y < bottom; y++)
                 {
-                    pixels.Slice(y * context.Width + left, right - left).Fill(pixel);
+                    pixels.Slice(y * context.Stride + left, right - left).Fill(pixel);
                 }
             }
         }
@@ -162,7 +165,7 @@ namespace System.Windows.Media.Imaging
                             {
                                 if (x >= 0 && x < context.Width && y >= 0 && y < context.Height)
                                 {
-                                    pixels[y * context.Width + x] = pixel;
+                                    pixels[y * context.Stride + x] = pixel;
                                 }
                             }
                         }
