@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using AppFramework.Collections;
@@ -82,6 +83,42 @@ namespace OscilloScope.Tests
             var missing = Assert.Throws<ConfigurationException>(() => loader.Load(Path.Combine(dir.Path, "none.json"), new AppFramework.Configuration.Configuration()));
             Assert.IsType<FileNotFoundException>(missing.InnerException);
         }
+
+        [Fact]
+        public void HexUnsignedAndCommaDecimalCultureValuesRoundTrip()
+        {
+            using var dir = new TempDirectory();
+            string input = dir.Write("in.json", @"[
+  { ""id"": ""Mask"", ""readOnly"": false, ""valueType"": ""uint"", ""value"": ""0xFF"" },
+  { ""id"": ""Ratio"", ""readOnly"": false, ""valueType"": ""double"", ""value"": ""0.5"" }
+]");
+            var loader = new JsonConfigurationLoader();
+            var config = new AppFramework.Configuration.Configuration();
+            loader.Load(input, config);
+            Assert.Equal(255u, config.GetValue<uint>("Mask"));
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+                config["Ratio"].Value = 1.25;
+                string output = Path.Combine(dir.Path, "out.json");
+                loader.Save(output, config);
+                var reloaded = new AppFramework.Configuration.Configuration();
+                loader.Load(output, reloaded);
+                Assert.Equal(1.25, reloaded.GetValue<double>("Ratio"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void GenericPropertyWithoutValueReadsTheDefault()
+        {
+            Assert.Equal(0, new ConfigurationProperty<int>("Count", false).Value);
+        }
     }
 
     public class StringResourceTests
@@ -106,6 +143,10 @@ namespace OscilloScope.Tests
             Assert.Equal("はい", fallback["Label.OK"]);
             Assert.Equal(string.Empty, fallback["Label.Empty"]);
             Assert.Throws<KeyNotFoundException>(() => fallback["Label.None"]);
+
+            fallback.Merge();
+            Assert.Equal("はい", fallback["Label.OK"]);
+            Assert.Contains("Label.OK", fallback);
         }
 
         [Fact]

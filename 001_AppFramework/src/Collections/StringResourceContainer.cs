@@ -5,9 +5,8 @@ namespace AppFramework.Collections
     using System.Collections.Generic;
 
     /// <summary>
-    /// Merge re-adds every enumerated entry under its own text; enumeration yields values rather
-    /// than ids, and Add changes the dictionary during the loop, so it only succeeds when there is
-    /// nothing to enumerate.
+    /// Merge re-adds every enumerated id with its own text; Add keeps an id that is already
+    /// present, so the dictionary is not changed during the loop.
     /// </summary>
     public static class StringResourceContainerExtensions
     {
@@ -181,14 +180,14 @@ namespace AppFramework.Collections
         /// <returns>이 컬렉션의 열거자</returns>
         public IEnumerator<string> GetEnumerator()
         {
-            // Enumerates the resource texts, not their ids.
-            return _dict.Values.GetEnumerator();
+            // Enumerates the resource ids; the indexer gives their texts.
+            return _dict.Keys.GetEnumerator();
         }
 
         // Explicit Interface Implementations 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return _dict.Values.GetEnumerator();
+            return _dict.Keys.GetEnumerator();
         }
     }
 

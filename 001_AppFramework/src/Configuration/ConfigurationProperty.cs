@@ -91,7 +91,7 @@ namespace AppFramework.Configuration
     /// <typeparam name="T">The type of the value associated with the property.</typeparam>
     public sealed class ConfigurationProperty<T> : ConfigurationProperty
     {
-        public ConfigurationProperty(string id, bool isReadOnly) : base(id, isReadOnly, typeof(T)) { }
+        public ConfigurationProperty(string id, bool isReadOnly) : base(id, isReadOnly, typeof(T), default(T)) { }
 
         public ConfigurationProperty(string id, bool isReadOnly, T value) : base(id, isReadOnly, typeof(T), value) { }
 
@@ -100,8 +100,8 @@ namespace AppFramework.Configuration
         /// </summary>
         public new T Value
         {
-            // The cast throws InvalidCastException if the stored value is null and T is a
-            // non-nullable value type.
+            // The constructor without a value stores default(T); the cast throws if null is set
+            // later through the base property and T is a non-nullable value type.
             get => (T)base.Value;
             set => base.Value = value;
         }

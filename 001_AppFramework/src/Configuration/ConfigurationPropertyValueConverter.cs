@@ -183,9 +183,9 @@ namespace AppFramework.Configuration
         protected static int GetBase(string valueString)
         {
             char[] chrArr = valueString.ToCharArray();
-            // A hex base needs at least three characters and a digit straight after "0x", so "0x"
-            // and "0xFF" both give base 10, and "0xFF" then fails to parse.
-            if (chrArr.Length >= 3 && chrArr[0] == '0' && char.ToLower(chrArr[1]) == 'x' && char.IsDigit(chrArr[2]))
+            // A hex base needs at least three characters and a hex digit straight after "0x", so
+            // "0x" gives base 10 and then fails to parse.
+            if (chrArr.Length >= 3 && chrArr[0] == '0' && char.ToLower(chrArr[1]) == 'x' && Uri.IsHexDigit(chrArr[2]))
                 return 16;
             else
                 return 10;
@@ -219,6 +219,10 @@ namespace AppFramework.Configuration
 
         protected virtual string OnConvertToString(object value)
         {
+            // The types that ToValue parses with en-US are written with en-US too.
+            if (value is float || value is double || value is decimal || value is DateTime || value is DateTimeOffset)
+                return ((IFormattable)value).ToString(null, CultureInfo.GetCultureInfo("en-US"));
+
             // object.ToString() 
             return value.ToString();
         }

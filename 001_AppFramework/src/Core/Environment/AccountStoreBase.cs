@@ -84,9 +84,10 @@ public abstract class AccountStoreBase<T> : IAccountStoreBase<T>, IMutableAccoun
         {
             PersistentObjectStore.InvalidateObject<T>(KeySelectedAccount);
         }
-        else
+        else if (!HasSelectedAccount() || account.Equals(GetSelectedAccount()))
         {
-            // When accounts remain, selection falls to the first one in the collection.
+            // When the selected account is removed and accounts remain, selection falls to the
+            // first one in the collection.
             var firstAccount = accounts.First();
             PersistentObjectStore.InsertObject(KeySelectedAccount, firstAccount);
         }

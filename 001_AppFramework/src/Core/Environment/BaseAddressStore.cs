@@ -19,9 +19,8 @@ public class BaseAddressStore : IBaseAddressStore
 
     public async Task<string> GetBaseAddressAsync(int schoolId, UserType userType, bool invalidateCache = false)
     {
-        // The key uses only the school id, so one cached address serves every user type for that
-        // school.
-        var key = $"base_address_{schoolId}";
+        // The key uses the school id and the user type, so each user type caches its own address.
+        var key = $"base_address_{schoolId}_{userType}";
         // Passing invalidateCache skips the cached value and stores the freshly fetched address.
         if (_persistenceService.ContainsKey(key) && !invalidateCache)
         {

@@ -179,10 +179,9 @@ public class AuthenticationService : IAuthenticationService
         if (!string.IsNullOrEmpty(tokenResponse.Error))
         {
             var error = tokenResponse.Error + " - " + tokenResponse.ErrorDescription;
-            // The check compares the joined text "Error - Description", so it matches only when
-            // Error and ErrorDescription combine to exactly "Authentication Error". Only that case
-            // becomes an InvalidCredentialException.
-            if (error.Equals("Authentication Error"))
+            // An Error of exactly "Authentication Error", whatever its description, becomes an
+            // InvalidCredentialException.
+            if (tokenResponse.Error.Equals("Authentication Error"))
             {
                 throw new InvalidCredentialException(error);
             }

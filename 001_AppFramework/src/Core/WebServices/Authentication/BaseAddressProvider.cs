@@ -37,6 +37,7 @@ namespace AppFramework.Core.WebServices.Authentication
             {
                 case UserType.MIS:
                     requestUri = "https://www.parentportal.example";
+                    requestUri += "/proxy/baseurl/mis";
                     break;
 
                 case UserType.MCAS:

@@ -232,12 +232,10 @@ public class WebServiceExecutor : IServiceExecutor
         {
             string jsonBody = JsonConvert.SerializeObject(body);
             httpRequestMessage.Content = new StringContent(jsonBody);
+            // Only the JSON body is labelled as JSON; form content keeps its form-urlencoded type.
+            httpRequestMessage.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
         }
 
-        // This line runs after both branches, so form content also goes out with a Content-Type of
-        // "application/json", replacing the form-urlencoded type. Any change here alters what the
-        // token endpoint receives.
-        httpRequestMessage.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
         var httpResponseMessage = await httpClient.SendAsync(httpRequestMessage);
 
         //  throws an HTTPRequestException if the response is NOT a success
