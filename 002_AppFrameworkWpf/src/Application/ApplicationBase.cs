@@ -101,6 +101,7 @@ namespace AppFramework.Wpf.Application
         {
             // Set once in the static constructor, so it is available before any startup step runs.
             AppDirectory = AppContext.BaseDirectory;
+            AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
         }
 
         // コンストラクタ

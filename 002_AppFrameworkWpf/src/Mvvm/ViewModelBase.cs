@@ -200,10 +200,12 @@ namespace AppFramework.Wpf.Mvvm
                 }
             }
 
-            // With no messages the property's errors are cleared. RemoveValidationError rejects a
-            // null or blank name, so propName must be set.
+            // The messages replace the property's earlier ones; with no messages the property's
+            // errors are cleared. RemoveValidationError rejects a null or blank name, so propName
+            // must be set.
             if (errors.Count > 0)
             {
+                _errors.Remove(propName);
                 AddValidationError(propName, errors);
             }
             else

@@ -120,6 +120,7 @@ namespace AppFramework.Wpf.UI
             public const uint WM_CREATE = 1;
             public const uint WM_DESTROY = 2;
             public const uint WM_ACTIVATE = 6;
+            public const int WA_INACTIVE = 0;
             public const uint WM_CLOSE = 0x0010;
 
             /// <summary>
@@ -399,8 +400,9 @@ namespace AppFramework.Wpf.UI
 
                 if (cwp.message == WindowsAPI.WM_ACTIVATE) {
                     // Only the first activation is used for positioning, so a box the user has
-                    // moved is not snapped back when it is reactivated.
-                    if (_hWnd == IntPtr.Zero) {
+                    // moved is not snapped back when it is reactivated. The window being
+                    // deactivated gets WM_ACTIVATE too, with WA_INACTIVE in the low word of wParam.
+                    if (_hWnd == IntPtr.Zero && ((long)cwp.wParam & 0xFFFF) != WindowsAPI.WA_INACTIVE) {
                         // Only need to do this for the first activation.
                         _hWnd = cwp.hwnd;
                         var p = GetDisplayPosition(_hWnd, DisplayPosition);

@@ -28,6 +28,14 @@ namespace AppFramework.Wpf.Mvvm.Behaviors
 
         protected override void OnDetaching()
         {
+            AssociatedObject.Loaded -= AssociatedObject_Loaded;
+            AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+            if (_window != null)
+            {
+                _window.Closed -= Window_Closed;
+                _window = null;
+            }
+
             base.OnDetaching();
         }
 

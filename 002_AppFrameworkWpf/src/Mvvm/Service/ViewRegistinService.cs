@@ -71,7 +71,7 @@ namespace AppFramework.Wpf.Mvvm.Service
             string name = (string)e.NewValue;
             if (name == null)
             {
-                throw new ArgumentNullException("View name cannot be null.");
+                throw new ArgumentNullException(nameof(Name), "View name cannot be null.");
             }
             if (name.Length == 0)
             {

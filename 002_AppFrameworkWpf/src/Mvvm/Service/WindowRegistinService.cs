@@ -76,7 +76,7 @@ namespace AppFramework.Wpf.Mvvm.Service
             string name = (string)e.NewValue;
             if (name == null)
             {
-                throw new ArgumentNullException("Window name cannot be null.");
+                throw new ArgumentNullException(nameof(Name), "Window name cannot be null.");
             }
             if (name.Length == 0)
             {
