@@ -212,6 +212,10 @@ namespace OscilloScope.Tests
 
             Assert.All(samples, sample => Assert.True(sample == 800 || sample == 0));
             Assert.InRange(samples.Count(sample => sample == 800), 2300, 2500);
+
+            // 1 kHz at 48000 Hz: a thousand rises in one second.
+            short[] tone = Play(new RectangleWaveOscillattor(Info(800, 1000)), 48000);
+            Assert.InRange(tone.Zip(tone.Skip(1), (a, b) => a == 0 && b == 800 ? 1 : 0).Sum(), 999, 1000);
         }
 
         [Fact]
@@ -272,6 +276,10 @@ namespace OscilloScope.Tests
             float32.WriteSamples(new short[] { 0, 16384, -32768 }, 1, 2);
             Assert.Equal(new[] { 0.5f }, float32.ReadNextSampleFrame());
             Assert.Equal(new[] { -1f }, float32.ReadNextSampleFrame());
+
+            var pcm32 = new BufferedWaveStream(new WaveFormat(48000, 32, 1));
+            pcm32.WriteSamples(new short[] { -32768 }, 0, 1);
+            Assert.InRange(pcm32.ReadNextSampleFrame()[0], -1f, -0.999f);
 
             var pcm8 = new BufferedWaveStream(new WaveFormat(48000, 8, 1));
             Assert.Throws<InvalidOperationException>(() => pcm8.WriteSamples(new short[] { 1 }, 0, 1));

@@ -40,7 +40,7 @@ namespace OscilloScope.Model
         /// <summary>入力デバイスのチャンネル。1ch or 2ch</summary>
         public int Channels { get; set; } = 2;
         /// <summary>サンプリングレートリスト</summary>
-        public readonly List<int> SampleRateList = new List<int>() { 11025, 22025, 44100, 48000 };
+        public readonly List<int> SampleRateList = new List<int>() { 11025, 22050, 44100, 48000 };
         /// <summary>
         /// Walks the input devices once at construction; the formatted strings are discarded.
         /// </summary>
@@ -106,8 +106,9 @@ namespace OscilloScope.Model
         public SoundDeivce GetSoundDevice(int idx)
         {
             List<SoundDeivce> devices = GetSoundDevices();
-            // Count must be at least idx + 1 for idx to be a valid position.
-            if (devices.Count >= (idx + 1))
+            // idx must not be negative, and Count must be at least idx + 1 for idx to be a valid
+            // position.
+            if (idx >= 0 && devices.Count >= (idx + 1))
             {
                 return devices[idx];
             }
@@ -380,20 +381,21 @@ namespace OscilloScope.Model
             // Bytes per sample, for example 2 at 16 bits.
             var btp = wavein.WaveFormat.BitsPerSample / 8;
             var sampleL = args.BytesRecorded / btp;
+            var channels = wavein.WaveFormat.Channels;
             if ((submitSample1 == null) || (submitSample1.Length != sampleL))
             {
-                // The buffer is split into left and right halves; the loop assumes interleaved
-                // stereo of 16-bit samples.
-                submitSample1 = new float[sampleL / 2];
-                submitSample2 = new float[sampleL / 2];
+                // Interleaved 16-bit samples: stereo is split into left and right, and a mono
+                // input goes to both traces.
+                submitSample1 = new float[sampleL / channels];
+                submitSample2 = new float[sampleL / channels];
             }
 
 
             var destPos = 0;
-            for (var n = 0; n < (sampleL); n += 2)
+            for (var n = 0; n < (sampleL); n += channels)
             {
                 submitSample1[destPos] = (BitConverter.ToInt16(args.Buffer, n * btp));
-                submitSample2[destPos] = (BitConverter.ToInt16(args.Buffer, (n + 1) * btp));
+                submitSample2[destPos] = (BitConverter.ToInt16(args.Buffer, (n + channels - 1) * btp));
                 destPos++;
             }
             CallbackWaveAvailable.Invoke(submitSample1.ToList(), 1, _useLoopback);

@@ -134,7 +134,7 @@ namespace OscilloScope.Model
                     _provider.AddSamples(samples24, 0, samples24.Length);
                 }
             }
-            else if (waveFormat.BitsPerSample == 32 && waveFormat.Encoding == WaveFormatEncoding.Extensible)
+            else if (waveFormat.BitsPerSample == 32 && (waveFormat.Encoding == WaveFormatEncoding.Extensible || waveFormat.Encoding == WaveFormatEncoding.Pcm))
             {
                 for (int n = 0; n < count; n++)
                 {

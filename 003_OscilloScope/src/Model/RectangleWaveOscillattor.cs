@@ -20,7 +20,7 @@ namespace OscilloScope.Model
                 phaseAngle += 2 * Math.PI * Frequency / WaveFormat.SampleRate;
                 if (phaseAngle > Math.PI)
                 {
-                    phaseAngle = 0;
+                    phaseAngle -= Math.PI;
                     _isUp = !_isUp;
                 }
                 buffer[offset + n] = (short)(_isUp ? Volume : 0);

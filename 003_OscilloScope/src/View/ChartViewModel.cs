@@ -502,9 +502,12 @@ namespace OscilloScope.View
             if (FFTMode)
             {
                 var fftMax = ActualBitmapWidth;
-                // In FFT mode the X range is in bitmap pixels rather than time.
-                DisplayXMin = fftMax * rateStartPos;
-                DisplayXMax = fftMax / xRatio2 + fftMax * rateStartPos;
+                // In FFT mode the X range is in bitmap pixels rather than time; the window start
+                // moves from 0 to fftMax - fftMax/zoom, as in time mode.
+                DisplayXMin = fftMax * rateStartPos
+                - rateStartPos * fftMax / xRatio2;
+                DisplayXMax = fftMax / xRatio2 + fftMax * rateStartPos
+                - rateStartPos * fftMax / xRatio2;
 
                 double absFftMax = ChartDataList.Count > 0 ? ChartDataList.Max(x => x.Point.Y) : 0;
                 if (IsAutoRatioY)
@@ -619,7 +622,7 @@ namespace OscilloScope.View
             actChartDataQueue.Enqueue(actChartData);
 
             // 新しいレンジのサイズ以上だったら古い値を削除する
-            while (actChartDataQueue.Count >= maxSample * xRatio)
+            while (actChartDataQueue.Count > 0 && actChartDataQueue.Count >= maxSample * xRatio)
             {
                 actChartDataQueue.Dequeue();
             }
@@ -642,9 +645,9 @@ namespace OscilloScope.View
 
 
                 var floatWave = actChartDataList[i] * VoltPer;
-                // X is counted from the queue count before this call, so skipped samples still
-                // advance i and the X values keep their gaps.
-                var actChartData2 = new ChartData(new Point(i + count, (int)Math.Round(floatWave, MidpointRounding.AwayFromZero)),
+                // X continues from the last queued point, so skipped samples still advance i and
+                // the X values keep their gaps.
+                var actChartData2 = new ChartData(new Point(i + startPoint.X + 1, (int)Math.Round(floatWave, MidpointRounding.AwayFromZero)),
                 _inputTime,
                 now,
                 FFTMode);
@@ -664,7 +667,7 @@ namespace OscilloScope.View
                 }
 
                 // 新しいレンジのサイズ以上だったら古い値を削除する
-                while (actChartDataQueue.Count >= maxSample * xRatio)
+                while (actChartDataQueue.Count > 0 && actChartDataQueue.Count >= maxSample * xRatio)
                 {
                     actChartDataQueue.Dequeue();
                 }

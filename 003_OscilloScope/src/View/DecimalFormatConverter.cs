@@ -32,9 +32,9 @@ namespace OscilloScope.View
             }
             if(value != null)
             {
-                // A format containing capital N or D is treated as integer, so the value must be a
-                // boxed int, otherwise the cast throws.
-                if(format.Contains("N") || format.Contains("D"))
+                // A format containing capital N or D formats a boxed int as integer; any other
+                // value goes on as a double.
+                if((format.Contains("N") || format.Contains("D")) && value is int)
                 {
                     // Integerで変換
                     return ((int)value).ToString(format);

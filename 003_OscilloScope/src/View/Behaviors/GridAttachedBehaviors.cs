@@ -32,6 +32,9 @@ namespace OscilloScope.View.Behaviors
             // Clear first so that setting the property again replaces the rows instead of
             // appending to them.
             grid.RowDefinitions.Clear();
+            // A cleared or null list leaves the grid with no rows.
+            if (list == null)
+                return;
 
             foreach (var item in list)
             {

@@ -3,6 +3,7 @@ namespace OscilloScope.View.Behaviors
     using Microsoft.Xaml.Behaviors;
     using System;
     using System.Globalization;
+    using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
@@ -60,8 +61,9 @@ namespace OscilloScope.View.Behaviors
         {
             // This checks the text as it would look after the keystroke, with the typed text
             // inserted at the caret. For example, "12" with the caret at 1 plus "." gives "1.2",
-            // which is accepted, while "1a2" is rejected.
-            if (!decimal.TryParse(AssociatedObject.Text.Insert(AssociatedObject.CaretIndex, e.Text), out _))
+            // which is accepted, while "1a2" is rejected. A trailing 0 lets a lone sign or decimal
+            // point through as the start of a number.
+            if (!decimal.TryParse(AssociatedObject.Text.Insert(AssociatedObject.CaretIndex, e.Text) + "0", out _))
             {
                 e.Handled = true;
             }
@@ -75,8 +77,8 @@ namespace OscilloScope.View.Behaviors
             AssociatedObject.DataContextChanged -= FrameworkEelement_DataContextChanged;
             AssociatedObject.PreviewLostKeyboardFocus -= TextBox_PreviewLostKeyboardFocus;
             AssociatedObject.PreviewGotKeyboardFocus -= TextBox_PreviewGotKeyboardFocus;
-            AssociatedObject.InputBindings.Add(new KeyBinding(ApplicationCommands.NotACommand, Key.A, ModifierKeys.Control));
-            AssociatedObject.InputBindings.Add(new KeyBinding(ApplicationCommands.NotACommand, Key.F, ModifierKeys.Control | ModifierKeys.Shift));
+            foreach (var binding in AssociatedObject.InputBindings.OfType<KeyBinding>().Where(b => b.Command == ApplicationCommands.NotACommand).ToList())
+                AssociatedObject.InputBindings.Remove(binding);
 
             AssociatedObject.PreviewTextInput -= AssociatedObject_PreviewTextInput;
         }

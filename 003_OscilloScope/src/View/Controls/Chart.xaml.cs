@@ -955,7 +955,8 @@ namespace OscilloScope.View.Controls
             var yRatio = this.YRatio;
             var yBias = this.GetYBias();
 
-            var tmpYpos = preWp.Y * ratio;
+            // preWp comes from CreateWPointWave, whose Y already carries the auto ratio.
+            var tmpYpos = preWp.Y;
                        
             var inputTime = ( (double)this.XStartPosition / (double)this.InputSampleMax ) * this.BitmapWidth;
             var xRatioPer = this.XRatio;
