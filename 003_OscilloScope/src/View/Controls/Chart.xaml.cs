@@ -932,26 +932,6 @@ namespace OscilloScope.View.Controls
         {
             var bmp_h = this.BitmapHeight;
 
-            //YVALUE,minで最大値と最小値を取得しておく
-            //トリガーの価等を認識しとく。
-            //X以下0のときはトリガをOFFにする
-            //inputFrameRate
-
-            var ratio = 1.0;
-
-            //最大値の探索  LawDataの最大値として、
-            //フレームの遷移があるので、データの値を整理したほうがよい
-            if ( this.AutoYRatioEnable == true && DisableYBias == true && maxDataY != null )
-            {
-                if ( maxDataY == 0 )
-                {
-                    maxDataY = 1;
-                }
-
-                //最大値で倍率を調整する
-                ratio = bmp_h / (int)maxDataY * 0.9;
-            }
-
             var yRatio = this.YRatio;
             var yBias = this.GetYBias();
 
