@@ -81,12 +81,9 @@ namespace AppFramework.Collections
                 // directory.
                 fileName = Path.Combine(Path.GetDirectoryName(fileName), containerPath);
 
-                var mode = FileMode.Open;
-                var access = FileAccess.Read;
-                var share = FileShare.Read;
                 // FileShare.Read lets other readers open the file at the same time but refuses
                 // writers while it is open.
-                using (var fs = new FileStream(fileName, mode, access, share))
+                using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     OnLoadContainer(fs, container);
                 }
@@ -198,10 +195,7 @@ namespace AppFramework.Collections
             // passes that exception through unchanged.
             try
             {
-                var mode = FileMode.Open;
-                var access = FileAccess.Read;
-                var share = FileShare.Read;
-                using (var fs = new FileStream(fileName, mode, access, share))
+                using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     var table = new StringResourceLocaleTable();
                     OnLoadLocaleTable(fs, table);

@@ -145,7 +145,7 @@ namespace AppFramework.ComponentModel
         public T GetInstance<T>()
         {
             lock (_lockObj)
-                return (T)(GetInstance(typeof(T)));
+                return (T)GetInstance(typeof(T));
         }
 
         public bool TryGetInstance<T>(out T instance)
@@ -160,7 +160,7 @@ namespace AppFramework.ComponentModel
                     return false;
                 }
 
-                instance = (T)(GetInstance(typeof(T)));
+                instance = (T)GetInstance(typeof(T));
                 return true;
             }
         }

@@ -47,7 +47,7 @@ namespace AppFramework.ComponentModel
 
         private static string FormatMessage(string message, int hr)
         {
-            return string.Format("{0}(0x{1:X8})", message, (int)hr);
+            return string.Format("{0}(0x{1:X8})", message, hr);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace AppFramework.Configuration
                 // Uses the runtime type of the value, so a derived type or an interface
                 // implementation passes for a base or interface valueType.
                 if (!valueType.IsAssignableFrom(value.GetType()))
-                    throw new ArgumentException(message: $@"Value type is invalid. >> {id}: {(value.GetType().FullName)} != {valueType.FullName}", paramName: nameof(value));
+                    throw new ArgumentException(message: $@"Value type is invalid. >> {id}: {value.GetType().FullName} != {valueType.FullName}", paramName: nameof(value));
             }
             // end of 매개 변수 유효성 검사 
 
