@@ -4,7 +4,7 @@ namespace AppFramework.Configuration
     using System.Collections.Generic;
 
     /// <summary>
-    /// Proives extended static methods for the <see cref="IConfigurationProperty"/> interface.
+    /// Provides extended static methods for the <see cref="IConfiguration"/> interface.
     /// </summary>
     public static class IConfigurationExtensions
     {

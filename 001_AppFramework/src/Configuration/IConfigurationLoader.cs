@@ -11,7 +11,7 @@ namespace AppFramework.Configuration
         /// <param name="fileName">The configuration definition file name.</param>
         /// <param name="config">The <see cref="IConfiguration"/> value cannot be null.</param>
         /// <param name="valueConverter">The <see cref="IConfigurationPropertyValueConverter"/> or null.</param>
-        void Load(string fileName, IConfiguration config, IConfigurationPropertyValueConverter? valueConverter = null);
+        void Load(string fileName, IConfiguration config, IConfigurationPropertyValueConverter valueConverter = null);
 
         /// <summary>
         /// Saves the configuration definition file with informations from configuration collection.
@@ -19,6 +19,6 @@ namespace AppFramework.Configuration
         /// <param name="fileName">The configuration definition file name.</param>
         /// <param name="config">The <see cref="IConfiguration"/> value cannot be null.</param>
         /// <param name="valueConverter">The <see cref="IConfigurationPropertyValueConverter"/> or null.</param>
-        void Save(string fileName, IConfiguration config, IConfigurationPropertyValueConverter? valueConverter = null);
+        void Save(string fileName, IConfiguration config, IConfigurationPropertyValueConverter valueConverter = null);
     }
 }

@@ -25,7 +25,7 @@ namespace AppFramework.Configuration
         /// <param name="value">When this method returns, contains the value deserialized from the <paramref name="valueString"/> parameter.</param>
         /// <returns><c>true</c> if the value deserialized from the value string parameter; otherwise, <c>false</c>.</returns>
         /// <exception cref="ArgumentNullException">Value of the <paramref name="valueType"/> is null.</exception>
-        bool ToValue(Type valueType, string valueString, out object? value);
+        bool ToValue(Type valueType, string valueString, out object value);
 
         /// <summary>
         /// Converts the specified value object to a string.
@@ -33,6 +33,6 @@ namespace AppFramework.Configuration
         /// <param name="value">The value to convert.</param>
         /// <param name="valueString">When this method returns, contains the string serialized from the <paramref name="value"/> parameter.</param>
         /// <returns><c>true</c> if the string serialized from the value parameter; otherwise, <c>false</c>.</returns>
-        bool ToString(object? value, out string valueString);
+        bool ToString(object value, out string valueString);
     }
 }

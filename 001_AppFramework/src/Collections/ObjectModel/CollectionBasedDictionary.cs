@@ -134,7 +134,7 @@ namespace AppFramework.Collections.ObjectModel
         /// <exception cref="KeyNotFoundException">
         /// <c>key</c> does not exist in the <see cref="CollectionBasedDictionary{TKey, TValue}"/>.
         /// </exception>
-        public TValue this[TKey key]
+        public new TValue this[TKey key]
         {
             get
             {

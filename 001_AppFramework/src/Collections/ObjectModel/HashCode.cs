@@ -7,7 +7,7 @@ namespace AppFramework.Collections.ObjectModel
         /// </summary>
         /// <param name="s">A string used to compute hash code.</param>
         /// <returns>The 32-bit hash code of string.</returns>
-        internal static uint ComputeStringHash(string? s)
+        internal static uint ComputeStringHash(string s)
         {
             // Null returns 0. An empty string returns the offset basis 2166136261, so null and ""
             // hash differently.
