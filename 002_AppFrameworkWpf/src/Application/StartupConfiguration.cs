@@ -224,8 +224,8 @@ namespace AppFramework.Wpf.Application
         /// アプリケーションメインウィンドウを設定します。
         /// </summary>
         /// <param name="windowType">Window型</param>
-        /// <param name="wiewModelype">DataContextの型が設定されるviewModel</param>
-        public void SetMainWindow(Type windowType, Type wiewModelype)
+        /// <param name="viewModelType">DataContextの型が設定されるviewModel</param>
+        public void SetMainWindow(Type windowType, Type viewModelType)
         {
             if (windowType == null) throw new ArgumentNullException(nameof(windowType), "Main window type cannot be null.");
             // Only Window types are accepted, so CreateWindow gets a usable type.
@@ -233,7 +233,7 @@ namespace AppFramework.Wpf.Application
                 throw new ArgumentException("Main window type is not a subclass of System.Windows.Window.", nameof(windowType));
 
             MainWindowType = windowType;
-            MainWindowViewModelType = wiewModelype;
+            MainWindowViewModelType = viewModelType;
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace AppFramework.Wpf.Threading
     /// </summary>
     public static class DispatcherHelper
     {
-        public static Dispatcher _uiDispatcher;
+        private static Dispatcher _uiDispatcher;
 
         /// <summary>
         /// Resolved lazily and cached on first read. In design mode it is the reading thread's

@@ -100,7 +100,7 @@ namespace AppFramework.Wpf.UI.Behaviors
             // Built at Initialized, so Images and timing values from XAML are already set. Later
             // changes are not reflected.
             this.AssociatedObject.Initialized += (object sender, EventArgs e) => {
-                this._storyboard = this.CreateFlipeAnimationStoryboard();
+                this._storyboard = this.CreateFlipAnimationStoryboard();
             };
 
             this.AssociatedObject.Loaded += (object sender, RoutedEventArgs e) => {
@@ -118,7 +118,7 @@ namespace AppFramework.Wpf.UI.Behaviors
         }
         #endregion
 
-        private Storyboard CreateFlipeAnimationStoryboard()
+        private Storyboard CreateFlipAnimationStoryboard()
         {
             // With no frames there is nothing to animate; callers treat null as "no animation".
             if (this.Images.Count == 0) {
