@@ -129,14 +129,7 @@ namespace AppFramework.Wpf.Mvvm
         {
             if (ExecuteMethod != null)
             {
-                try
-                {
-                    ExecuteMethod();
-                }
-                catch (Exception)
-                {
-                    throw;
-                }
+                ExecuteMethod();
             }
         }
 
@@ -144,14 +137,7 @@ namespace AppFramework.Wpf.Mvvm
         {
             if (CanExecuteMethod != null)
             {
-                try
-                {
-                    return CanExecuteMethod();
-                }
-                catch (Exception)
-                {
-                    throw;
-                }
+                return CanExecuteMethod();
             }
 
             // With no CanExecuteMethod the command can always execute.

@@ -38,7 +38,7 @@ namespace AppFramework.Wpf.Mvvm.Service
         /// </summary>
         public object DataContext
         {
-            get { return (object)GetValue(DataContextProperty); }
+            get { return GetValue(DataContextProperty); }
             set { SetValue(DataContextProperty, value); }
         }
 

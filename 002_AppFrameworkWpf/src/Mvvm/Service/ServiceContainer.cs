@@ -17,13 +17,11 @@ namespace AppFramework.Wpf.Mvvm.Service
 
         public T GetService<T>(string key = null) where T : class
         {
-            Dictionary<string, object> dict=null;
-            if (!_serviceDict.TryGetValue(typeof(T), out dict))
+            if (!_serviceDict.TryGetValue(typeof(T), out Dictionary<string, object> dict))
             {
                 return null;
             }
-            object obj = null;
-            if (!dict.TryGetValue(key ?? string.Empty, out obj))
+            if (!dict.TryGetValue(key ?? string.Empty, out object obj))
             {
                 return null;
             }
@@ -43,8 +41,7 @@ namespace AppFramework.Wpf.Mvvm.Service
                 key = string.Empty;
             }
 
-            Dictionary<string, object> dict = null;
-            if(!_serviceDict.TryGetValue(typeof(T), out dict))
+            if (!_serviceDict.TryGetValue(typeof(T), out Dictionary<string, object> dict))
             {
                 dict = new Dictionary<string, object>();
                 _serviceDict.Add(typeof(T), dict);
@@ -63,8 +60,7 @@ namespace AppFramework.Wpf.Mvvm.Service
 
         public bool UnregisterService<T>(string key=null) where T: class
         {
-            Dictionary<string, object> dict = null;
-            if (!_serviceDict.TryGetValue(typeof(T), out dict))
+            if (!_serviceDict.TryGetValue(typeof(T), out Dictionary<string, object> dict))
             {
                 return false;
             }
