@@ -208,21 +208,21 @@ namespace OscilloScope.Tests
         [Fact]
         public void RectangleIsHalfUpHalfZero()
         {
-            short[] samples = Play(new RectangleWaveOscillattor(Info(800, 480)), 4800);
+            short[] samples = Play(new RectangleWaveOscillator(Info(800, 480)), 4800);
 
             Assert.All(samples, sample => Assert.True(sample == 800 || sample == 0));
             Assert.InRange(samples.Count(sample => sample == 800), 2300, 2500);
 
             // 1 kHz at 48000 Hz: a thousand rises in one second.
-            short[] tone = Play(new RectangleWaveOscillattor(Info(800, 1000)), 48000);
+            short[] tone = Play(new RectangleWaveOscillator(Info(800, 1000)), 48000);
             Assert.InRange(tone.Zip(tone.Skip(1), (a, b) => a == 0 && b == 800 ? 1 : 0).Sum(), 999, 1000);
         }
 
         [Fact]
         public void TriangleRisesAndFallsAndSawtoothRisesAndDrops()
         {
-            short[] triangle = Play(new TriangularWaveOscillattor(Info(300, 480)), 200);
-            short[] sawtooth = Play(new SawlikeWaveOscillattor(Info(300, 480)), 200);
+            short[] triangle = Play(new TriangularWaveOscillator(Info(300, 480)), 200);
+            short[] sawtooth = Play(new SawlikeWaveOscillator(Info(300, 480)), 200);
 
             // Both peak at Volume * pi / 3.
             Assert.Equal((short)(300 * Math.PI / 3), triangle.Max());

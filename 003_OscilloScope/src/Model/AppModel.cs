@@ -24,7 +24,7 @@ namespace OscilloScope.Model
         /// <summary>タイマーのインスタンス。</summary>
         System.Timers.Timer _timerWaveCallback;
         /// <summary>サンプリングフラグ</summary>
-        bool _IsEnableSampleWaveData = false;
+        bool _isEnableSampleWaveData = false;
         /// <summary>ロケールID</summary>
         LocaleID _localeID;
         /// <summary>
@@ -87,13 +87,13 @@ namespace OscilloScope.Model
         }
 
         /// <summary>デバイスリストを取得</summary>
-        public List<SoundDeivce> GetSoundDevices()
+        public List<SoundDevice> GetSoundDevices()
         {
-            List<SoundDeivce> retDevices = new List<SoundDeivce>();
+            List<SoundDevice> retDevices = new List<SoundDevice>();
             for (var n = 0; n < WaveIn.DeviceCount; n++)
             {
                 var capabilities = WaveIn.GetCapabilities(n);
-                retDevices.Add(new SoundDeivce() { Idx = n, ProductName = capabilities.ProductName, Channels = capabilities.Channels });
+                retDevices.Add(new SoundDevice() { Idx = n, ProductName = capabilities.ProductName, Channels = capabilities.Channels });
                 string.Format("Device {0}: {1}, {2} channels", n, capabilities.ProductName, capabilities.Channels);
             }
             return retDevices;
@@ -103,9 +103,9 @@ namespace OscilloScope.Model
         /// Falls back to the first device when the index is out of range, and returns null when no
         /// input device exists.
         /// </summary>
-        public SoundDeivce GetSoundDevice(int idx)
+        public SoundDevice GetSoundDevice(int idx)
         {
-            List<SoundDeivce> devices = GetSoundDevices();
+            List<SoundDevice> devices = GetSoundDevices();
             // idx must not be negative, and Count must be at least idx + 1 for idx to be a valid
             // position.
             if (idx >= 0 && devices.Count >= (idx + 1))
@@ -125,10 +125,10 @@ namespace OscilloScope.Model
         /// <summary>
         /// A name that matches no device yields the first device, or null when the list is empty.
         /// </summary>
-        public SoundDeivce GetSoundDevice(string name)
+        public SoundDevice GetSoundDevice(string name)
         {
-            List<SoundDeivce> devices = GetSoundDevices();
-            SoundDeivce device = devices.FirstOrDefault(f => f.ProductName == name);
+            List<SoundDevice> devices = GetSoundDevices();
+            SoundDevice device = devices.FirstOrDefault(f => f.ProductName == name);
             if (device == null)
             {
                 return devices.FirstOrDefault();
@@ -140,7 +140,7 @@ namespace OscilloScope.Model
         /// Rebuilds capture from scratch on each call. A null device leaves the current capture
         /// running, and a null oscillator means plain device input.
         /// </summary>
-        public void SetWaveInConfig(int sampleRateIdx,SoundDeivce device,OscillatorInfo oscillator)
+        public void SetWaveInConfig(int sampleRateIdx,SoundDevice device,OscillatorInfo oscillator)
         {
             if(device == null)
             {
@@ -173,7 +173,7 @@ namespace OscilloScope.Model
             if (_useLoopback)
             {
                 SampleRate = SampleRateLoopback;
-                var defaultIutputDevice = new MMDeviceEnumerator().GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
+                var defaultInputDevice = new MMDeviceEnumerator().GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
                 var defaultOutputDevice = new MMDeviceEnumerator().GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
                 if (_waveIn == null)
                 {
@@ -211,7 +211,7 @@ namespace OscilloScope.Model
                 WaveProviderBase provider = null;
                 if (oscillator.Wave == OscillatorInfo.WaveType.Rectangle)
                 {
-                    provider = new RectangleWaveOscillattor(oscillator);
+                    provider = new RectangleWaveOscillator(oscillator);
                 }
                 else if (oscillator.Wave == OscillatorInfo.WaveType.Sine)
                 {
@@ -219,11 +219,11 @@ namespace OscilloScope.Model
                 }
                 else if (oscillator.Wave == OscillatorInfo.WaveType.Sawlike)
                 {
-                    provider = new SawlikeWaveOscillattor(oscillator);
+                    provider = new SawlikeWaveOscillator(oscillator);
                 }
                 else if (oscillator.Wave == OscillatorInfo.WaveType.Triangular)
                 {
-                    provider = new TriangularWaveOscillattor(oscillator);
+                    provider = new TriangularWaveOscillator(oscillator);
                 }
                 provider.Volume = oscillator.Volume;
                 provider.Frequency = oscillator.Frequency;
@@ -283,12 +283,12 @@ namespace OscilloScope.Model
         {
             // Throws if Start was never called, because the timer is still null.
             _timerWaveCallback.Stop();
-            _IsEnableSampleWaveData = false;
+            _isEnableSampleWaveData = false;
         }
 
         private void _timerWaveCallback_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            _IsEnableSampleWaveData = true;
+            _isEnableSampleWaveData = true;
         }
 
         #region IWAVEEvent
@@ -303,7 +303,7 @@ namespace OscilloScope.Model
         private void WaveCapture_DataAvailable(object sender, WaveInEventArgs e)
         {
             // Buffers that arrive between timer ticks are dropped.
-            if (!_IsEnableSampleWaveData)
+            if (!_isEnableSampleWaveData)
             {
                 return;
             }
@@ -351,7 +351,7 @@ namespace OscilloScope.Model
         /// <summary>
         /// Reads 8-byte frames made of two 32-bit floats. A trailing partial frame is ignored.
         /// </summary>
-        public float[] WaveToSampleAray(byte[] input, int length)
+        public float[] WaveToSampleArray(byte[] input, int length)
         {
             if (length == 0)
             {
@@ -369,7 +369,7 @@ namespace OscilloScope.Model
 
         private void _wavein_DataAvailable(object sender, WaveInEventArgs args)
         {
-            if (!_IsEnableSampleWaveData)
+            if (!_isEnableSampleWaveData)
             {
                 return;
             }
@@ -401,7 +401,7 @@ namespace OscilloScope.Model
             CallbackWaveAvailable.Invoke(submitSample1.ToList(), 1, _useLoopback);
             CallbackWaveAvailable.Invoke(submitSample2.ToList(), 2, _useLoopback);
             // Clearing the flag means that only one buffer is delivered per timer tick.
-            _IsEnableSampleWaveData = false;
+            _isEnableSampleWaveData = false;
         }
     }
 }

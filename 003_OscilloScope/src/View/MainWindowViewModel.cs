@@ -146,7 +146,7 @@ namespace OscilloScope.View
 
         #endregion
 
-        public SoundDeivce SelectedDevice
+        public SoundDevice SelectedDevice
         {
             get { return this._appCtrl.Model.GetSoundDevice(_selectedAudioDeviceName); }
         }
@@ -747,11 +747,11 @@ namespace OscilloScope.View
         /// 使用可能な音声デバイスを取得する
         /// </summary>
         /// <returns></returns>
-        private List<SoundDeivce> GetDevice()
+        private List<SoundDevice> GetDevice()
         {
             if (!OscilloScope.Model.AppModel.HasSoundDevices())
             {
-                return new List<SoundDeivce>();
+                return new List<SoundDevice>();
             }
             return _appCtrl.Model.GetSoundDevices();
         }

@@ -3,7 +3,7 @@ namespace OscilloScope.Model
     /// <summary>
     /// Describes one input device by its index, name and channel count.
     /// </summary>
-    public class SoundDeivce
+    public class SoundDevice
     {
         public int Idx { get; set; }
 

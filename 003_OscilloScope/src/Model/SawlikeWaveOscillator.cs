@@ -6,10 +6,10 @@ namespace OscilloScope.Model
     /// The phase wraps at π, so acos(cos x) only rises before it drops back. The result is a ramp
     /// peaking near Volume·π/3.
     /// </summary>
-    public class SawlikeWaveOscillattor : WaveProviderBase
+    public class SawlikeWaveOscillator : WaveProviderBase
     {
         private double phaseAngle;
-        public SawlikeWaveOscillattor(OscillatorInfo info) : base(info)
+        public SawlikeWaveOscillator(OscillatorInfo info) : base(info)
         {
         }
         public override int Read(short[] buffer, int offset, int sampleCount)

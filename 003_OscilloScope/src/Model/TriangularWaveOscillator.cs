@@ -2,10 +2,10 @@ using System;
 
 namespace OscilloScope.Model
 {
-    public class TriangularWaveOscillattor : WaveProviderBase
+    public class TriangularWaveOscillator : WaveProviderBase
     {
         private double phaseAngle;
-        public TriangularWaveOscillattor(OscillatorInfo info) : base(info)
+        public TriangularWaveOscillator(OscillatorInfo info) : base(info)
         {
         }
         /// <summary>

@@ -6,11 +6,11 @@ namespace OscilloScope.Model
     /// Toggles between Volume and 0 every half period, so the output has a 50% duty cycle and never
     /// goes negative.
     /// </summary>
-    public class RectangleWaveOscillattor : WaveProviderBase
+    public class RectangleWaveOscillator : WaveProviderBase
     {
         private double phaseAngle;
         bool _isUp = true;
-        public RectangleWaveOscillattor(OscillatorInfo info) : base(info)
+        public RectangleWaveOscillator(OscillatorInfo info) : base(info)
         {
         }
         public override int Read(short[] buffer, int offset, int sampleCount)
