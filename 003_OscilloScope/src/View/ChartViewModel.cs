@@ -23,7 +23,7 @@ namespace OscilloScope.View
 
 		private readonly ILogger _logger;
 		/// <summary> グラフ １画面のデータ </summary>
-		private Queue<ChartData> _QueueChart;
+		private Queue<ChartData> _queueChart;
 
 		private readonly IAppController _appCtrl;
 
@@ -31,12 +31,12 @@ namespace OscilloScope.View
 		private float _inputTime;
 
 		/// <summary> 表示対象範囲の上限値 </summary>
-		private const int _MaxProtCount = 40000;
+		private const int MaxPlotCount = 40000;
 
 		/// <summary> トリガして描画したかどうか </summary>
-		private bool _trigered;
+		private bool _triggered;
 
-		private int inputSampleMax;
+		private int _inputSampleMax;
 		private double _maxYRatio;
 		private double _minYRatio;
 		private double _maxXRatio;
@@ -45,7 +45,7 @@ namespace OscilloScope.View
 		private double _yRatio;
 
 		/// <summary> X軸のスライダーの最大値 </summary>
-		private int _XPositionMax;
+		private int _xPositionMax;
 		/// <summary> X方向の描画開始点 </summary>
 		private int _xStartPosition;
 
@@ -55,7 +55,7 @@ namespace OscilloScope.View
 		/// <summary> Y方向の倍率自動調整するかどうか </summary>
 		private bool _isAutoRatioY;
 		private bool _isGraphLog;
-		private List<ChartData> chartDataList = new List<ChartData>();
+		private List<ChartData> _chartDataList = new List<ChartData>();
 		private string _graphLabel;
 		private double _displayXMin;
 		private double _displayXMax;
@@ -64,9 +64,9 @@ namespace OscilloScope.View
 		private double _actualBitmapHeight;
 		private double _actualBitmapWidth;
 		private string _xUnit;
-		private double _hLinePos;
+		private double _vLinePos;
 		/// <summary> バイアスの範囲</summary>
-		private int _ybiasRange;
+		private int _yBiasRange;
 		private bool _inputTimeCompleted;
 		/// <summary>
 		/// Every key must match a value passed to UpdateInputTime; any other time makes Interval
@@ -92,20 +92,20 @@ namespace OscilloScope.View
 		public int Interval => _intervalDict[_inputTime];
         #endregion
 
-        public bool Triggerd => _trigered;
+        public bool Triggered => _triggered;
 
 
         /// <summary>
         /// Zoom at or below this value means the whole range fits on screen, so the scroll position
         /// is reset to 0.
         /// </summary>
-        double _OriginSizeXRatio = 1;
+        double _originSizeXRatio = 1;
 
 		/// <summary>
 		/// Sample counter for oscillator decimation; it grows until count times GetRatioXOscillator
 		/// reaches 1, then one sample is kept and it resets to 1.
 		/// </summary>
-		int _flagSampling = 1;
+		int _samplingCount = 1;
 
 		private readonly string XUnitWave = OscilloScope.View.Resources.StringResource.Label.MainWindow.XUnit;
 		private readonly string XUnitFFT = OscilloScope.View.Resources.StringResource.Label.MainWindow.XUnitFFT;
@@ -118,8 +118,8 @@ namespace OscilloScope.View
 
 		public List<ChartData> ChartDataList
 		{
-			get { return chartDataList; }
-			set { SetProperty(ref chartDataList, value); }
+			get { return _chartDataList; }
+			set { SetProperty(ref _chartDataList, value); }
 		}
 
 		/// <summary>　チャート形式が時間領域でない場合の時間領域の波形格納　</summary>
@@ -158,7 +158,7 @@ namespace OscilloScope.View
 			}
 		}
 
-		public int InputSampleMax { get => inputSampleMax; set { SetProperty(ref inputSampleMax, value); } }
+		public int InputSampleMax { get => _inputSampleMax; set { SetProperty(ref _inputSampleMax, value); } }
 		public double MaxYRatio { get => _maxYRatio; set { SetProperty(ref _maxYRatio, value); } }
 		public double MinYRatio { get => _minYRatio; set { SetProperty(ref _minYRatio, value); } }
 		public double MaxXRatio { get => _maxXRatio; set { SetProperty(ref _maxXRatio, value); } }
@@ -175,7 +175,7 @@ namespace OscilloScope.View
 				SetProperty(ref _xRatio, value);
 				// Reset the scroll before UpdateDisplayValue so the range is computed from the
 				// start.
-				if (value <= _OriginSizeXRatio)
+				if (value <= _originSizeXRatio)
 				{
 					XStartPosition = 0;
 				}
@@ -203,10 +203,10 @@ namespace OscilloScope.View
 		/// <summary> X Position 最大 </summary>
 		public int XPositionMax
 		{
-			get => _XPositionMax;
+			get => _xPositionMax;
 			set
 			{
-				SetProperty(ref _XPositionMax, value);
+				SetProperty(ref _xPositionMax, value);
 			}
 		}
 		/// <summary>
@@ -345,8 +345,8 @@ namespace OscilloScope.View
 		/// </summary>
 		public double VLinePos
 		{
-			get => _hLinePos;
-			set => SetProperty(ref _hLinePos, value);
+			get => _vLinePos;
+			set => SetProperty(ref _vLinePos, value);
 		}
 
 		/// <summary>
@@ -354,8 +354,8 @@ namespace OscilloScope.View
 		/// </summary>
 		public int YBiasRange
 		{
-			get => _ybiasRange;
-			set => SetProperty(ref _ybiasRange, value);
+			get => _yBiasRange;
+			set => SetProperty(ref _yBiasRange, value);
 		}
 
 		public bool InputTimeCompleted
@@ -379,7 +379,7 @@ namespace OscilloScope.View
 			_appCtrl = appCtrl;
 			// 描画リングバッファ作成
 			int iMaxRingBuff = 100;
-			_QueueChart = new Queue<ChartData>(iMaxRingBuff);
+			_queueChart = new Queue<ChartData>(iMaxRingBuff);
 
 			MaxYRatio = Config.GraphConfig.YRatioMax;
 			MinYRatio = Config.GraphConfig.YRatioMin;
@@ -428,13 +428,13 @@ namespace OscilloScope.View
 			_inputTime = inputTime;
 			var maxSample = GetMaxSample();
 			var xRatio = GetRatioX();
-			// Queue capacity is the screen sample count scaled down to at most _MaxProtCount, e.g.
+			// Queue capacity is the screen sample count scaled down to at most MaxPlotCount, e.g.
 			// 4000*25*10 = 1,000,000 gives ratio 0.04 and 40000 points.
 			InputSampleMax = (int)(maxSample * (float)xRatio);
 			// 新しいレンジのサイズ以上だったら古い値を削除する
-			while (_QueueChart.Count > 0 && _QueueChart.Count >= InputSampleMax)
+			while (_queueChart.Count > 0 && _queueChart.Count >= InputSampleMax)
 			{
-				_QueueChart.Dequeue();
+				_queueChart.Dequeue();
 			}
 		}
 
@@ -445,8 +445,8 @@ namespace OscilloScope.View
 		{
 			ChartDataList = new List<ChartData>();
 
-			_QueueChart.Clear();
-			_trigered = false;
+			_queueChart.Clear();
+			_triggered = false;
 
 			// リセットボタンを押し時もラインを削除する
             var chartControl = GetService<IChartControlService>();
@@ -563,16 +563,16 @@ namespace OscilloScope.View
 
 			// 表示対象範囲の上限値を超えていない場合は、係数を1にする
 			double ratio = 1;
-			if (maxSample > _MaxProtCount)
+			if (maxSample > MaxPlotCount)
 			{
-				ratio = (double)_MaxProtCount / maxSample;
+				ratio = (double)MaxPlotCount / maxSample;
 			}
 			return ratio;
 		}
         private double GetRatioXOscillator()
         {
             double ratio = _dictMaxQueueCountToInputTime[_inputTime];
-            return _MaxProtCount / ratio;
+            return MaxPlotCount / ratio;
         }
 
 
@@ -599,7 +599,7 @@ namespace OscilloScope.View
 
 			if(IsOscillatorWave != isOscillator)
 			{
-                _QueueChart.Clear(); 
+                _queueChart.Clear(); 
             }
             IsOscillatorWave = isOscillator;
 
@@ -607,7 +607,7 @@ namespace OscilloScope.View
             var actChartDataList = listWaveOrig;
 
 
-            var actChartDataQueue = _QueueChart;
+            var actChartDataQueue = _queueChart;
             int count = actChartDataQueue.Count;
             // New points continue X from the last queued point; the queue restarts whenever the
             // oscillator mode changes.
@@ -633,13 +633,13 @@ namespace OscilloScope.View
                 if (isOscillator)
                 {
 					// For oscillator input, keep one sample in every ceil(1/ratio), where ratio =
-					// _MaxProtCount / table value; when ratio is 1 or more every sample is kept.
-					if(_flagSampling * GetRatioXOscillator() < 1)
+					// MaxPlotCount / table value; when ratio is 1 or more every sample is kept.
+					if(_samplingCount * GetRatioXOscillator() < 1)
 					{
-						_flagSampling += 1;
+						_samplingCount += 1;
 						continue;
 					}
-					_flagSampling = 1;
+					_samplingCount = 1;
 
                 }
 
@@ -658,11 +658,11 @@ namespace OscilloScope.View
                     // level of double.MinValue makes every rising test true.
                     if ((isTriggerRise ? floatWave > level : floatWave < level))
                     {
-                        actChartData2.IsTriggerd = true;
+                        actChartData2.IsTriggered = true;
                     }
                     else
                     {
-                        actChartData2.IsTriggerd = false;
+                        actChartData2.IsTriggered = false;
                     }
                 }
 

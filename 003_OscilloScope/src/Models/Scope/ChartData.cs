@@ -35,7 +35,7 @@ namespace OscilloScope.Models.Scope
         public bool IsFFT { get; }
 
         /// <summary> トリガレベルを超えたかどうか </summary>
-        public bool IsTriggerd { get; set; }
+        public bool IsTriggered { get; set; }
 
         /// <summary>
         /// 波形に窓関数をかけて振幅スペクトルを求める。

@@ -118,7 +118,7 @@ namespace OscilloScope.View.Controls
             this.Background = new SolidColorBrush(_background);
 
             int width = _DefaultBmpWidth;
-            int height = _DefaultbmpHeight;
+            int height = _DefaultBmpHeight;
 
             //Bitmapの準備
             var bmp = BitmapFactory.New( width, height );
@@ -487,7 +487,7 @@ namespace OscilloScope.View.Controls
                         //新しく出力したデータのみトリガーの判定を行う
                         if ( this.ViewModel.IsEnableTrigger == true )
                         {
-                            if ( data.IsTriggerd == true )
+                            if ( data.IsTriggered == true )
                             {
                                 if ( this._isTriggerInputing == true )
                                 {
@@ -1521,7 +1521,7 @@ namespace OscilloScope.View.Controls
         /// Size before the first SizeChanged; a resize replaces this bitmap.
         /// </summary>
         private const int _DefaultBmpWidth = 939;
-        private const int _DefaultbmpHeight = 472;
+        private const int _DefaultBmpHeight = 472;
 
         private const int DefaultBackgroundThickness = 2;
 
