@@ -17,7 +17,7 @@ namespace OscilloScope.View
 		private int _selectedSampleIndex;
 		private ObservableCollection<int> _sampleRateSources;
 
-		private ObservableCollection<WindowItem> windowItems;
+		private ObservableCollection<WindowItem> _windowItems;
 
 		private int _selectedWindowFuncIndex;
 		private double _voltPer;
@@ -89,9 +89,9 @@ namespace OscilloScope.View
 
 		public ObservableCollection<WindowItem> WindowItemSources
 		{
-			get => windowItems; set
+			get => _windowItems; set
 			{
-				SetProperty(ref windowItems, value);
+				SetProperty(ref _windowItems, value);
 			}
 		}
 

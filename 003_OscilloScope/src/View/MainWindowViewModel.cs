@@ -231,25 +231,25 @@ namespace OscilloScope.View
 
         public ChartViewModel Chart1 
         {
-            get { return chartViewModel; }
+            get { return _chart1; }
             set
             {
-                SetProperty(ref chartViewModel, value);
+                SetProperty(ref _chart1, value);
             }
         }
 
-        ChartViewModel chartViewModel;
+        ChartViewModel _chart1;
 
         public ChartViewModel Chart2
         {
-            get { return chart; }
+            get { return _chart2; }
             set
             {
-                SetProperty(ref chart, value);
+                SetProperty(ref _chart2, value);
             }
         }
 
-        ChartViewModel chart;
+        ChartViewModel _chart2;
 
         #region LogView関連
 
@@ -291,19 +291,19 @@ namespace OscilloScope.View
 
         public string Time
         {
-            get { return time; }
-            set { SetProperty(ref time, value); }
+            get { return _time; }
+            set { SetProperty(ref _time, value); }
         }
 
-        string time;
+        string _time;
 
         #endregion
 
         #region 表示グラフ制御
 
-        public GraphModeType GraphMode { get { return _graphmode; } set { SetProperty(ref _graphmode, value); } }
+        public GraphModeType GraphMode { get { return _graphMode; } set { SetProperty(ref _graphMode, value); } }
 
-        GraphModeType _graphmode;
+        GraphModeType _graphMode;
 
         public bool EnableTrigger { get { return _enableTrigger; } set { SetProperty(ref _enableTrigger, value); } }
 
@@ -319,8 +319,8 @@ namespace OscilloScope.View
 
 
 
-        public List<RowDefinition> GraphGridRows { get { return rowDefinitions; } set { SetProperty(ref rowDefinitions, value); } }
-        List<RowDefinition> rowDefinitions;
+        public List<RowDefinition> GraphGridRows { get { return _graphGridRows; } set { SetProperty(ref _graphGridRows, value); } }
+        List<RowDefinition> _graphGridRows;
 
         public GraphVisibilityType GraphVisibilityMode
         {
@@ -582,20 +582,20 @@ namespace OscilloScope.View
                        // Example: changing from 0.5 V to 1 V per division gives 0.5, halving
                        // YRatio so a given voltage keeps its on-screen height.
                        var ratio = tempPer / vm.VoltPer;
-                       Action<ChartViewModel, double> f = (chart, tempPer) =>
+                       Action<ChartViewModel, double> f = (chart, scale) =>
                        {
                            // The scaled ratio is clamped to the chart's MinYRatio..MaxYRatio.
-                           if (chart.YRatio * tempPer > chart.MaxYRatio)
+                           if (chart.YRatio * scale > chart.MaxYRatio)
                            {
                                chart.YRatio = chart.MaxYRatio;
                            }
-                           else if (chart.YRatio * tempPer < chart.MinYRatio)
+                           else if (chart.YRatio * scale < chart.MinYRatio)
                            {
                                chart.YRatio = chart.MinYRatio;
                            }
                            else
                            {
-                               chart.YRatio = chart.YRatio * tempPer;
+                               chart.YRatio = chart.YRatio * scale;
                            }
                        };
                        f(Chart1, ratio);

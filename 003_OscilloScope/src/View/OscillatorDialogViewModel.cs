@@ -32,7 +32,7 @@ namespace OscilloScope.View
         //
         // 内部変数
         //
-        OscillatorInfo.WaveType waveType; 
+        OscillatorInfo.WaveType _waveType; 
         /// <summary>
         /// Backing fields for the bound properties; every write goes through the SetProperty
         /// override below.
@@ -109,9 +109,9 @@ namespace OscilloScope.View
         /// </summary>
         public OscillatorInfo.WaveType Wave
         {
-            get => waveType;
+            get => _waveType;
             // A new wave type triggers the change callback, which keeps the preview in sync.
-            set => SetProperty(ref waveType, value);
+            set => SetProperty(ref _waveType, value);
         }
 
         /// <summary>

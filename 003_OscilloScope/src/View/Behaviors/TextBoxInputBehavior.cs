@@ -42,8 +42,8 @@ namespace OscilloScope.View.Behaviors
                 return;
 
             base.OnAttached();
-            AssociatedObject.Initialized += FrameworkEelement_Initialized;
-            AssociatedObject.DataContextChanged += FrameworkEelement_DataContextChanged;
+            AssociatedObject.Initialized += FrameworkElement_Initialized;
+            AssociatedObject.DataContextChanged += FrameworkElement_DataContextChanged;
             AssociatedObject.PreviewLostKeyboardFocus += TextBox_PreviewLostKeyboardFocus;
             AssociatedObject.PreviewGotKeyboardFocus += TextBox_PreviewGotKeyboardFocus;
             AssociatedObject.PreviewTextInput += AssociatedObject_PreviewTextInput;
@@ -73,8 +73,8 @@ namespace OscilloScope.View.Behaviors
         {
             base.OnDetaching();
 
-            AssociatedObject.Initialized -= FrameworkEelement_Initialized;
-            AssociatedObject.DataContextChanged -= FrameworkEelement_DataContextChanged;
+            AssociatedObject.Initialized -= FrameworkElement_Initialized;
+            AssociatedObject.DataContextChanged -= FrameworkElement_DataContextChanged;
             AssociatedObject.PreviewLostKeyboardFocus -= TextBox_PreviewLostKeyboardFocus;
             AssociatedObject.PreviewGotKeyboardFocus -= TextBox_PreviewGotKeyboardFocus;
             foreach (var binding in AssociatedObject.InputBindings.OfType<KeyBinding>().Where(b => b.Command == ApplicationCommands.NotACommand).ToList())
@@ -83,13 +83,13 @@ namespace OscilloScope.View.Behaviors
             AssociatedObject.PreviewTextInput -= AssociatedObject_PreviewTextInput;
         }
 
-        private void FrameworkEelement_Initialized(object sender, EventArgs e)
+        private void FrameworkElement_Initialized(object sender, EventArgs e)
         {
             // Removing the context menu also removes its paste entry.
             AssociatedObject.ContextMenu = null;
         }
 
-        private void FrameworkEelement_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void FrameworkElement_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
         }
 
