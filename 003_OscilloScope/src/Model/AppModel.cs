@@ -207,7 +207,6 @@ namespace OscilloScope.Model
 
                 // Selects the test-tone generator from the wave type. provider stays null for any
                 // value outside the four cases.
-                BackgroundWorker bw = new BackgroundWorker();
                 WaveProviderBase provider = null;
                 if (oscillator.Wave == OscillatorInfo.WaveType.Rectangle)
                 {
@@ -328,13 +327,11 @@ namespace OscilloScope.Model
                 float[] f;
 
                 var ch1data = new List<float>();
-                var ch2data = new List<short>();
                 // Only channel 0 is kept, scaled to the 16-bit range; for example 0.5 becomes
                 // 16383.5.
                 while ((f = _waveStreamIn.ReadNextSampleFrame()) != null)
                 {
                     var ch1dataf = f[0] * 32767;
-                    ch2data.Add((short)ch1dataf);
                     ch1data.Add(ch1dataf);
                 }
                 CallbackWaveAvailable.Invoke(ch1data, 1, _useLoopback);

@@ -565,8 +565,6 @@ namespace OscilloScope.View
                     vm.SelectedWindowFuncIndex = windowItem.IndexOf(windowItem.First(f => f.Type == SelectedWindowFunc.Type));
                     vm.VoltPer = VoltPer;
 
-                    var per1 = Chart1.YRatio;
-                    var per2 = Chart2.YRatio;
                     // The old volts-per-division value is kept so the vertical zoom can be
                     // rescaled by old/new after the dialog closes.
                     var tempPer = VoltPer;

@@ -30,7 +30,7 @@ namespace OscilloScope.View.Behaviors
 
         public bool EnableNumericMode
         {
-            get => (bool)(GetValue(EnableNumericModeProperty));
+            get => (bool)GetValue(EnableNumericModeProperty);
             set => SetValue(EnableNumericModeProperty, value);
         }
 

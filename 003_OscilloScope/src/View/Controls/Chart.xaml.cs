@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using System.Windows.Media.Imaging;
 
 namespace OscilloScope.View.Controls
 {
@@ -179,7 +178,7 @@ namespace OscilloScope.View.Controls
             int yokoSen = 10;
             int tateSen = 4;
 
-            int thickness = 2;
+            int thickness = DefaultBackgroundThickness;
             if ( setThickness != null )
             {
                 thickness = (int)setThickness;
@@ -1552,15 +1551,11 @@ namespace OscilloScope.View.Controls
         {
             var control = d as Chart;
 
-            var newValue = (double)e.NewValue;
-
             control.UpdateDisplay();
         }
         private static void OnXRatioPropertyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
         {
             var control = d as Chart;
-
-            var newValue = (double)e.NewValue;
 
             control.UpdateDisplay();
         }
@@ -1568,8 +1563,6 @@ namespace OscilloScope.View.Controls
         private static void OnXStartPositionPropertyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
         {
             var control = d as Chart;
-
-            var newValue = (int)e.NewValue;
 
             control.UpdateDisplay();
         }
